@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using Xunit;
 
-public class LauncherTests
+public class LauncherTests : IDisposable
 {
     const string Edge = "Microsoft\\Edge\\Application\\msedge.exe";
     const string Chrome = "Google\\Chrome\\Application\\chrome.exe";
@@ -50,6 +50,11 @@ public class LauncherTests
         }
 
         return File.Exists(record) ? File.ReadAllLines(record) : null;
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(folder, true);
     }
 
     [Fact]
